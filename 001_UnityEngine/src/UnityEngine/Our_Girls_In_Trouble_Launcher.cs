@@ -13,7 +13,8 @@ namespace UnityEngine
 		Block,
 		LightGray,
 		LightGray2,
-		Blue2
+		Blue2,
+		White3
 	}
 }
 
