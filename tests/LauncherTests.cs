@@ -1,4 +1,6 @@
 using System.IO;
+using System.Threading;
+using Microsoft.Win32;
 using Xunit;
 
 public class LauncherTests
@@ -64,6 +66,82 @@ public class LauncherTests
             string output = launcher.WaitFor("file download error");
             Assert.Contains("ЗАГРУЗКА ОБНОВЛЕНИЯ", output);
             Assert.DoesNotContain("АВТОРИЗАЦИЯ", output);
+        }
+    }
+
+    [Fact]
+    public void SignInViaVkShowsTheGameList()
+    {
+        using (Launcher launcher = new Launcher())
+        {
+            launcher.Start("tester");
+            launcher.Click("Войти через VK");
+            launcher.WaitFor("ЗАГРУЗКА");
+            launcher.WaitFor("Resize 1");
+            launcher.WaitFor("Navigate https://oauth.vk.com/authorize?");
+            launcher.WaitFor("] Example Game");
+            launcher.WaitFor("] tester");
+        }
+    }
+
+    [Fact]
+    public void SiteLinkSignsInWithItsTokenAndIp()
+    {
+        using (Launcher launcher = new Launcher())
+        {
+            launcher.Start("tester", "proto:TOKEN1:10.1.2.3");
+            launcher.WaitFor("Navigate http://games.example/sgl/web_auth2.php?client_token=TOKEN1&client_ip=10.1.2.3");
+            launcher.WaitFor("] Example Game");
+        }
+    }
+
+    [Fact]
+    public void SignOutReturnsToTheLogin()
+    {
+        using (Launcher launcher = new Launcher())
+        {
+            launcher.Start("tester");
+            launcher.SignIn();
+            launcher.Click("tester");
+            launcher.Click("ВЫЙТИ");
+            launcher.WaitFor("Logout 1");
+            launcher.WaitFor("PlayerPrefs.DeleteKey userid");
+            launcher.WaitFor("PlayerPrefs.DeleteKey key");
+            launcher.WaitFor("АВТОРИЗАЦИЯ");
+        }
+    }
+
+    [Fact]
+    public void SettingsStateShowsTheSettings()
+    {
+        UnityEngine.Debug.Log("settings test"); // the stand-in sets up its output first
+        StringWriter output = new StringWriter();
+        System.Console.SetOut(output);
+        System.Console.SetIn(new StringReader("quit"));
+        System.Environment.SetEnvironmentVariable("http_proxy", "http://127.0.0.1:" + Launcher.FreePort());
+        Main.SetState(3);
+        Thread loop = new Thread(() => typeof(Main).Assembly.EntryPoint.Invoke(null, null));
+        loop.Start();
+        loop.Join();
+        Assert.Contains("] НАСТРОЙКИ", output.ToString());
+    }
+
+    [Fact]
+    public void BrowserRunStartsTheRegisteredBrowserWithTheUrl()
+    {
+        string dir = Path.Combine(Path.GetTempPath(), System.Guid.NewGuid().ToString("n"));
+        Directory.CreateDirectory(dir);
+        Launcher.Recorder(Path.Combine(dir, "browser.exe"));
+        Registry.ClassesRoot.CreateSubKey("HTTP\\shell\\open\\command").SetValue(null, "\"" + dir + "/Browser.exe\" -url \"%1\"");
+        try
+        {
+            new Main().browser_run("http://games.example/news?a=1");
+            Assert.Equal("http://games.example/news?a=1", Launcher.Recorded(dir));
+        }
+        finally
+        {
+            Registry.ClassesRoot.DeleteSubKeyTree("HTTP");
+            Directory.Delete(dir, true);
         }
     }
 }
