@@ -27,7 +27,7 @@ public sealed class Launcher : IDisposable
         Server = Path.Combine(root, "server", "sgl");
         Directory.CreateDirectory(Path.Combine(Dir, "Resources"));
         Directory.CreateDirectory(Server);
-        foreach (string file in new[] { "launcher.exe", "UnityEngine.dll", "TestCSharpLibrary.dll", "DotNetZip.dll", "games.txt" })
+        foreach (string file in new[] { "launcher.exe", "UnityEngine.dll", "TestCSharpLibrary.dll", "DotNetZip.dll", "libuser32.so", "games.txt" })
             File.Copy(Path.Combine(build, file), Path.Combine(Dir, file));
         foreach (string file in Directory.GetFiles(Path.Combine(build, "Resources")))
             File.Copy(file, Path.Combine(Dir, "Resources", Path.GetFileName(file)));

@@ -144,4 +144,90 @@ public class LauncherTests
             Directory.Delete(dir, true);
         }
     }
+
+    static void Install(Launcher launcher, string version)
+    {
+        Directory.CreateDirectory(Path.Combine(launcher.Dir, "example"));
+        File.WriteAllText(Path.Combine(launcher.Dir, "example/version.txt"), version);
+    }
+
+    // Puts example_<n>.zip on the server: the game's folder with its version and its exe.
+    static void PublishGame(Launcher launcher, string n)
+    {
+        string game = Path.Combine(launcher.Dir, "../game" + n + "/example");
+        Directory.CreateDirectory(game);
+        File.WriteAllText(Path.Combine(game, "version.txt"), "version " + n);
+        Launcher.Recorder(Path.Combine(game, "example.exe"));
+        launcher.Publish("example_" + n + ".zip", Path.GetDirectoryName(game));
+    }
+
+    [Fact]
+    public void GameListShowsEachGamesStatus()
+    {
+        using (Launcher launcher = new Launcher())
+        {
+            File.AppendAllText(Path.Combine(launcher.Dir, "games.txt"), "other;Other Game;other;http://games.example/sgl;(c) Other\n");
+            Install(launcher, "version 1");
+            File.WriteAllText(Path.Combine(launcher.Server, "web_example_version.txt"), "version 2");
+            launcher.Start("tester");
+            launcher.SignIn();
+            launcher.Click("Other Game");
+            launcher.WaitFor("УСТАНОВИТЬ");
+            launcher.Click("Example Game");
+            launcher.WaitFor("ОБНОВИТЬ");
+            launcher.WaitFor("] v1");
+            launcher.WaitFor("] (c) Example Studio");
+        }
+    }
+
+    [Fact]
+    public void InstallThenUpdatesByItself()
+    {
+        using (Launcher launcher = new Launcher())
+        {
+            PublishGame(launcher, "0");
+            PublishGame(launcher, "2");
+            File.WriteAllText(Path.Combine(launcher.Server, "web_example_version.txt"), "version 2");
+            launcher.Start("tester");
+            launcher.SignIn();
+            launcher.Click("Example Game");
+            launcher.Click("УСТАНОВИТЬ");
+            Assert.Contains("game_start_update", launcher.WaitFor("ЗАПУСТИТЬ"));
+            Assert.Equal("version 2", File.ReadAllText(Path.Combine(launcher.Dir, "example/version.txt")));
+        }
+    }
+
+    [Fact]
+    public void UpdateGame()
+    {
+        using (Launcher launcher = new Launcher())
+        {
+            Install(launcher, "version 1");
+            PublishGame(launcher, "2");
+            File.WriteAllText(Path.Combine(launcher.Server, "web_example_version.txt"), "version 2");
+            launcher.Start("tester");
+            launcher.SignIn();
+            launcher.Click("Example Game");
+            launcher.Click("ОБНОВИТЬ");
+            Assert.Contains("] v2", launcher.WaitFor("ЗАПУСТИТЬ"));
+            Assert.Equal("version 2", File.ReadAllText(Path.Combine(launcher.Dir, "example/version.txt")));
+        }
+    }
+
+    [Fact]
+    public void PlayStartsTheGameWithTheUserAndMinimises()
+    {
+        using (Launcher launcher = new Launcher())
+        {
+            Install(launcher, "version 1");
+            Launcher.Recorder(Path.Combine(launcher.Dir, "example/example.exe"));
+            File.WriteAllText(Path.Combine(launcher.Server, "web_example_version.txt"), "version 1");
+            launcher.Start("tester");
+            launcher.SignIn();
+            launcher.Click("Example Game");
+            launcher.Click("ЗАПУСТИТЬ");
+            launcher.WaitFor("user32: ShowWindow");
+            Assert.Equal("tester LKEY1", Launcher.Recorded(Path.Combine(launcher.Dir, "example")));
+        }
+    }
 }
