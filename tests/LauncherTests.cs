@@ -161,6 +161,15 @@ public class LauncherTests
         launcher.Publish("example_" + n + ".zip", Path.GetDirectoryName(game));
     }
 
+    // Signs in and picks the example game, with the server's version of it.
+    static void OpenExample(Launcher launcher, string serverVersion)
+    {
+        File.WriteAllText(Path.Combine(launcher.Server, "web_example_version.txt"), serverVersion);
+        launcher.Start("tester");
+        launcher.SignIn();
+        launcher.Click("Example Game");
+    }
+
     [Fact]
     public void GameListShowsEachGamesStatus()
     {
@@ -168,15 +177,12 @@ public class LauncherTests
         {
             File.AppendAllText(Path.Combine(launcher.Dir, "games.txt"), "other;Other Game;other;http://games.example/sgl;(c) Other\n");
             Install(launcher, "version 1");
-            File.WriteAllText(Path.Combine(launcher.Server, "web_example_version.txt"), "version 2");
-            launcher.Start("tester");
-            launcher.SignIn();
-            launcher.Click("Other Game");
-            launcher.WaitFor("УСТАНОВИТЬ");
-            launcher.Click("Example Game");
+            OpenExample(launcher, "version 2");
             launcher.WaitFor("ОБНОВИТЬ");
             launcher.WaitFor("] v1");
             launcher.WaitFor("] (c) Example Studio");
+            launcher.Click("Other Game");
+            launcher.WaitFor("УСТАНОВИТЬ");
         }
     }
 
@@ -187,10 +193,7 @@ public class LauncherTests
         {
             PublishGame(launcher, "0");
             PublishGame(launcher, "2");
-            File.WriteAllText(Path.Combine(launcher.Server, "web_example_version.txt"), "version 2");
-            launcher.Start("tester");
-            launcher.SignIn();
-            launcher.Click("Example Game");
+            OpenExample(launcher, "version 2");
             launcher.Click("УСТАНОВИТЬ");
             Assert.Contains("game_start_update", launcher.WaitFor("ЗАПУСТИТЬ"));
             Assert.Equal("version 2", File.ReadAllText(Path.Combine(launcher.Dir, "example/version.txt")));
@@ -204,10 +207,7 @@ public class LauncherTests
         {
             Install(launcher, "version 1");
             PublishGame(launcher, "2");
-            File.WriteAllText(Path.Combine(launcher.Server, "web_example_version.txt"), "version 2");
-            launcher.Start("tester");
-            launcher.SignIn();
-            launcher.Click("Example Game");
+            OpenExample(launcher, "version 2");
             launcher.Click("ОБНОВИТЬ");
             Assert.Contains("] v2", launcher.WaitFor("ЗАПУСТИТЬ"));
             Assert.Equal("version 2", File.ReadAllText(Path.Combine(launcher.Dir, "example/version.txt")));
@@ -221,10 +221,7 @@ public class LauncherTests
         {
             Install(launcher, "version 1");
             Launcher.Recorder(Path.Combine(launcher.Dir, "example/example.exe"));
-            File.WriteAllText(Path.Combine(launcher.Server, "web_example_version.txt"), "version 1");
-            launcher.Start("tester");
-            launcher.SignIn();
-            launcher.Click("Example Game");
+            OpenExample(launcher, "version 1");
             launcher.Click("ЗАПУСТИТЬ");
             launcher.WaitFor("user32: ShowWindow");
             Assert.Equal("tester LKEY1", Launcher.Recorded(Path.Combine(launcher.Dir, "example")));
