@@ -6,17 +6,16 @@ using UnityEngine;
 public static class Game
 {
     public static int gamecount;
-    public static GameClass.GameConfig[] game = new GameClass.GameConfig[0];
+    public static GameClass.GameConfig[] game;
 
     public static void LoadConfig()
     {
         string[] lines = File.ReadAllLines(Main.gamedir + "/games.txt");
-        game = new GameClass.GameConfig[lines.Length];
-        gamecount = 0;
-        foreach (string line in lines)
+        gamecount = lines.Length;
+        game = new GameClass.GameConfig[gamecount];
+        for (int i = 0; i < gamecount; i++)
         {
-            string[] words = line.Split(';');
-            if (words.Length < 5) continue;
+            string[] words = lines[i].Split(';');
             GameClass.GameConfig g = new GameClass.GameConfig();
             g.gamename = words[0];
             g.fullname = words[1];
@@ -25,8 +24,7 @@ public static class Game
             g.game_copyright = words[4];
             g.icon = Resources.Load(g.gamename + "_icon") as Texture2D;
             g.back = Resources.Load(g.gamename + "_back") as Texture2D;
-            game[gamecount++] = g;
+            game[i] = g;
         }
-        Console.Log("games: " + gamecount);
     }
 }

@@ -81,19 +81,14 @@ namespace UnityEngine
     public class Texture2D : Object
     {
         public int width, height;
-        Color[] pixels;
 
         public Texture2D(int width, int height)
         {
             this.width = width;
             this.height = height;
-            pixels = new Color[width * height];
         }
 
-        public void SetPixel(int x, int y, Color color)
-        {
-            pixels[y * width + x] = color;
-        }
+        public void SetPixel(int x, int y, Color color) { }
 
         public void Apply() { }
     }
@@ -104,7 +99,7 @@ namespace UnityEngine
         public static Object Load(string path)
         {
             string folder = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Resources");
-            if (!Directory.Exists(folder) || Directory.GetFiles(folder, path + ".*").Length == 0)
+            if (Directory.GetFiles(folder, path + ".*").Length == 0)
                 return null;
             return new Texture2D(1, 1) { name = path };
         }
@@ -142,13 +137,12 @@ namespace UnityEngine
 
     public struct Vector3
     {
-        public float x, y, z;
+        public float x, y;
 
         public Vector3(float x, float y)
         {
             this.x = x;
             this.y = y;
-            z = 0f;
         }
 
         public static implicit operator Vector2(Vector3 v)
