@@ -599,22 +599,22 @@ public class Main : MonoBehaviour
         RegistryKey root=null;
 	    try
 	    {
-	        root=Registry.ClassesRoot.CreateSubKey("blockpost");
+	        root=Registry.CurrentUser.CreateSubKey("Software\\Classes\\blockpost");
 	        root.SetValue("URL Protocol",string.Empty);
 	        root.SetValue(string.Empty,"URL:Blockpost Protocol");
 	        root.Close();
 	
-	        root=Registry.ClassesRoot.CreateSubKey("blockpost\\shell");
+	        root=Registry.CurrentUser.CreateSubKey("Software\\Classes\\blockpost\\shell");
 	        root.Close();
 	
-	        root=Registry.ClassesRoot.CreateSubKey("blockpost\\shell\\open");
+	        root=Registry.CurrentUser.CreateSubKey("Software\\Classes\\blockpost\\shell\\open");
 	        root.Close();
 	
-	        root=Registry.ClassesRoot.CreateSubKey("blockpost\\shell\\open\\command");
+	        root=Registry.CurrentUser.CreateSubKey("Software\\Classes\\blockpost\\shell\\open\\command");
 	        root.SetValue(string.Empty,"\""+gamedir.Replace("/","\\")+"\\launcher.exe\" \"%1\"");
 	        root.Close();
 
-	        root=Registry.ClassesRoot.CreateSubKey("blockpost\\DefaultIcon");
+	        root=Registry.CurrentUser.CreateSubKey("Software\\Classes\\blockpost\\DefaultIcon");
 	        root.SetValue(string.Empty,"\""+gamedir.Replace("/","\\")+"\\launcher.exe\",0");
 	        root.Close();
 
@@ -628,18 +628,18 @@ public class Main : MonoBehaviour
             {
                     file.WriteLine("Windows Registry Editor Version 5.00");
                     file.WriteLine("\t");
-                    file.WriteLine("[HKEY_CLASSES_ROOT\\blockpost]");
+                    file.WriteLine("[HKEY_CURRENT_USER\\Software\\Classes\\blockpost]");
                     file.WriteLine("\"URL Protocol\"=\"\"");
                     file.WriteLine("@=\"URL:Blockpost Protocol\"");
                     file.WriteLine("\t\t");
-                    file.WriteLine("[HKEY_CLASSES_ROOT\\blockpost\\DefaultIcon]");
+                    file.WriteLine("[HKEY_CURRENT_USER\\Software\\Classes\\blockpost\\DefaultIcon]");
                     file.WriteLine("@=\"\\\""+gamedir.Replace("/","\\\\")+"\\\\launcher.exe\\\",0\"");
                     file.WriteLine("\t\t");
-                    file.WriteLine("[HKEY_CLASSES_ROOT\\blockpost\\shell]");
+                    file.WriteLine("[HKEY_CURRENT_USER\\Software\\Classes\\blockpost\\shell]");
                     file.WriteLine("\t\t");
-                    file.WriteLine("[HKEY_CLASSES_ROOT\\blockpost\\shell\\open]");
+                    file.WriteLine("[HKEY_CURRENT_USER\\Software\\Classes\\blockpost\\shell\\open]");
                     file.WriteLine("\t\t");
-                    file.WriteLine("[HKEY_CLASSES_ROOT\\blockpost\\shell\\open\\command]");
+                    file.WriteLine("[HKEY_CURRENT_USER\\Software\\Classes\\blockpost\\shell\\open\\command]");
                     file.WriteLine("@=\"\\\""+gamedir.Replace("/","\\\\")+"\\\\launcher.exe\\\" \\\"%1\\\"\"");
                 
             }

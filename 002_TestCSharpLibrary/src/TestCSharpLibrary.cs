@@ -27,7 +27,7 @@ namespace TestCSharpLibrary
 			sec.AddAccessRule(rule);
 
 			//now that we have permissions, let's create the key
-			RegistryKey key = Registry.ClassesRoot.CreateSubKey("blockpost", RegistryKeyPermissionCheck.Default, sec);
+			RegistryKey key = Registry.CurrentUser.CreateSubKey("Software\\Classes\\blockpost", RegistryKeyPermissionCheck.Default, sec);
 			if (key == null) // shouldn't happen after we create
 			{
 				return;
@@ -39,14 +39,14 @@ namespace TestCSharpLibrary
 			key.Close();
 
 			//Now let's create the necessary registry subkeys all the way down to command
-			key = Registry.ClassesRoot.CreateSubKey("blockpost\\shell", RegistryKeyPermissionCheck.Default, sec);
+			key = Registry.CurrentUser.CreateSubKey("Software\\Classes\\blockpost\\shell", RegistryKeyPermissionCheck.Default, sec);
 			key.Close();
 
-			key = Registry.ClassesRoot.CreateSubKey("blockpost\\shell\\open", RegistryKeyPermissionCheck.Default, sec);
+			key = Registry.CurrentUser.CreateSubKey("Software\\Classes\\blockpost\\shell\\open", RegistryKeyPermissionCheck.Default, sec);
 			key.Close();
 
 			//the clicked link is passed to the launcher as its argument
-			key = Registry.ClassesRoot.CreateSubKey("blockpost\\shell\\open\\command", RegistryKeyPermissionCheck.Default, sec);
+			key = Registry.CurrentUser.CreateSubKey("Software\\Classes\\blockpost\\shell\\open\\command", RegistryKeyPermissionCheck.Default, sec);
 			// %1 is replaced with the clicked link, quoted so links with spaces arrive as one
 			// argument; the exe path is quoted for spaces in the game folder. Forward slashes
 			// become backslashes, so "C:/Games/bp" gives "C:\Games\bp\launcher.exe".
@@ -54,7 +54,7 @@ namespace TestCSharpLibrary
 			key.Close();
 
 			// we also want an icon next to these links, so let's set it here to the game's launcher.exe
-			key = Registry.ClassesRoot.CreateSubKey("blockpost\\DefaultIcon", RegistryKeyPermissionCheck.Default, sec);
+			key = Registry.CurrentUser.CreateSubKey("Software\\Classes\\blockpost\\DefaultIcon", RegistryKeyPermissionCheck.Default, sec);
 			// The ",0" suffix selects the first icon resource inside launcher.exe.
 			key.SetValue("", "\"" + gamedir.Replace("/", "\\") + "\\launcher.exe\",0");
 			key.Close();
