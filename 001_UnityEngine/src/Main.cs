@@ -421,7 +421,7 @@ public class Main : MonoBehaviour
 
             string[] args = System.Environment.GetCommandLineArgs ();
             Console.Log("argc "+args.Length);
-            if(args.Length==2)
+            if(args.Length==2 && args[1].Split(':').Length>2)
             {
                 string[] url=args[1].Split(':');
                 string token=url[1];
@@ -442,6 +442,7 @@ public class Main : MonoBehaviour
         }
         Console.Log("extracting files");
         zf.ExtractAll(gamedir, ExtractExistingFileAction.OverwriteSilently);
+        zf.Dispose();
         AppRestart();
     }
 
@@ -548,6 +549,7 @@ public class Main : MonoBehaviour
 
         Console.Log("extracting files");
         zf.ExtractAll(gamedir, ExtractExistingFileAction.OverwriteSilently);
+        zf.Dispose();
 	
 	    currgame.game_check=false;
 	    game_check();

@@ -30,6 +30,7 @@ public class Util : MonoBehaviour
         }
         catch
         {
+            if (registryKey != null) registryKey.Close();
             return string.Empty;
         }
         return browserpath;

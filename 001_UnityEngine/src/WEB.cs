@@ -51,6 +51,7 @@ public class WEB : MonoBehaviour {
 		if (e.Error == null) {
 			Main.b_launcher_update_version_compare = true;
 		}
+		else { Console.Log("file download error: " + e.Error); }
 	}
 	
 	private void DownloadFileCompleted1(object sender, AsyncCompletedEventArgs e) {
@@ -70,6 +71,7 @@ public class WEB : MonoBehaviour {
 			Main.cs.game_version_compare();
 			
 		}
+		else { Console.Log("file download error: " + e.Error); }
 	}
 
 	private void GameUpdateDownloadCompleted(object sender, AsyncCompletedEventArgs e) {
@@ -79,6 +81,7 @@ public class WEB : MonoBehaviour {
 			Main.cs.game_install();
 
 		}
+		else { Console.Log("file download error: " + e.Error); }
 		
 	}
 	
