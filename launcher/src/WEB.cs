@@ -23,10 +23,10 @@ public class WEB : MonoBehaviour {
 		client.DownloadProgressChanged += new DownloadProgressChangedEventHandler(DownloadProgressChanged);
 		
 		if (callbackid == 0) {
-			client.DownloadFileCompleted += new AsyncCompletedEventHandler(DownloadFileCompleted);
+			client.DownloadFileCompleted += new AsyncCompletedEventHandler(LauncherVersionDownloadCompleted);
 		}
 		else if (callbackid == 1) {
-			client.DownloadFileCompleted += new AsyncCompletedEventHandler(DownloadFileCompleted1);
+			client.DownloadFileCompleted += new AsyncCompletedEventHandler(LauncherUpdateDownloadCompleted);
 		}
 		else if (callbackid == 2) {
 			client.DownloadFileCompleted += new AsyncCompletedEventHandler(GameVersionDownloadCompleted);
@@ -46,7 +46,7 @@ public class WEB : MonoBehaviour {
 	}
 	
 	
-	private void DownloadFileCompleted(object sender, AsyncCompletedEventArgs e) {
+	private void LauncherVersionDownloadCompleted(object sender, AsyncCompletedEventArgs e) {
 		Console.Log("completed (DownloadFileCompleted)");
 		if (e.Error == null) {
 			Main.b_launcher_update_version_compare = true;
@@ -54,7 +54,7 @@ public class WEB : MonoBehaviour {
 		else { Console.Log("file download error: " + e.Error); }
 	}
 	
-	private void DownloadFileCompleted1(object sender, AsyncCompletedEventArgs e) {
+	private void LauncherUpdateDownloadCompleted(object sender, AsyncCompletedEventArgs e) {
 		Console.Log("completed (DownloadFileCompleted1)");
 		if (e.Error == null) {
 			Console.Log("file download ok");
