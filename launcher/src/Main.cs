@@ -266,11 +266,11 @@ public class Main : MonoBehaviour
 
         if (showlogout)
         {
-            Rect rLoginout = new Rect(rUB.x, rUB.y + 64, rUB.width, 64);
-            GUI.DrawTexture(rLoginout, TEX.GetTextureByName("gray0"));
-            GUIM.DrawText(rLoginout, "ВЫЙТИ", TextAnchor.MiddleCenter, GUIM.Contains(rLoginout) ? BaseColor.White : BaseColor.White3, 0, 16, false);
+            Rect rLogout = new Rect(rUB.x, rUB.y + 64, rUB.width, 64);
+            GUI.DrawTexture(rLogout, TEX.GetTextureByName("gray0"));
+            GUIM.DrawText(rLogout, "ВЫЙТИ", TextAnchor.MiddleCenter, GUIM.Contains(rLogout) ? BaseColor.White : BaseColor.White3, 0, 16, false);
 
-            if(GUIM.HideButton(rLoginout))
+            if(GUIM.HideButton(rLogout))
             {
                 state = 0;
                 showlogout = false;
@@ -589,10 +589,10 @@ public class Main : MonoBehaviour
         }
         else
         {
-            Process firefox = new Process();
-            firefox.StartInfo = new ProcessStartInfo(br);
-            firefox.StartInfo.Arguments = "\"" + url + "\"";
-            firefox.Start();
+            Process browser = new Process();
+            browser.StartInfo = new ProcessStartInfo(br);
+            browser.StartInfo.Arguments = "\"" + url + "\"";
+            browser.Start();
         }
     }
 
