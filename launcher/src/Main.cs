@@ -574,7 +574,7 @@ public class Main : MonoBehaviour
 
         processInfo.CreateNoWindow = true;
 
-        Process proc= Process.Start(processInfo);
+        Process.Start(processInfo);
         ShowWindow( GetActiveWindow(), 6 );
 
 
@@ -626,7 +626,7 @@ public class Main : MonoBehaviour
         {
             Console.Log("reg_update catch");
 
-            using (System.IO.StreamWriter file = System.IO.File.CreateText(gamedir+("\\install.reg")))
+            using (System.IO.StreamWriter file = System.IO.File.CreateText(gamedir+"\\install.reg"))
             {
                     file.WriteLine("Windows Registry Editor Version 5.00");
                     file.WriteLine("\t");
